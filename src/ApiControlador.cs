@@ -1,7 +1,6 @@
 using System;
 using System.Net;
 using System.IO;
-using System.Linq;
 using System.Windows.Forms;
 
 namespace cromo
@@ -28,7 +27,7 @@ namespace cromo
         /// Any failure, whether network or an error status, returns an empty string. An empty
         /// result cannot be told apart from an empty body.
         /// </summary>
-        public static string ApiPostPlain(string url, String jsonParametros)
+        public static string ApiPostPlain(string url, string jsonParametros)
         {
 
             try
@@ -47,7 +46,6 @@ namespace cromo
                         sw.Close();
                     }
                 }
-                string strReturn;
                 using (var httpResponse = (HttpWebResponse)httpRequest.GetResponse())
                 using (var responseStream = httpResponse.GetResponseStream())
                 {
@@ -55,14 +53,13 @@ namespace cromo
                     if (responseStream == null) return "";
                     using (var streamReader = new StreamReader(responseStream))
                     {
-                        strReturn = streamReader.ReadToEnd();
-                        return strReturn;
+                        return streamReader.ReadToEnd();
                     }
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                return ("");
+                return "";
             }
         }
 
@@ -102,45 +99,36 @@ namespace cromo
         /// Unlike ApiPostPlain, errors are passed on to the caller instead of being turned into an
         /// empty string.
         /// </summary>
-        public static string ApiPostWithToken(string url, String jsonParametros, string token)
+        public static string ApiPostWithToken(string url, string jsonParametros, string token)
         {
-            try
+            var httpRequest = CrearPeticion(url);
+            httpRequest.Method = "POST";
+            httpRequest.ContentType = "application/json";
+            httpRequest.Accept = "application/json";
+            httpRequest.Headers.Add("Authorization", "Bearer " + token);
+            if (!string.IsNullOrWhiteSpace(jsonParametros))
             {
-                var httpRequest = CrearPeticion(url);
-                httpRequest.Method = "POST";
-                httpRequest.ContentType = "application/json";
-                httpRequest.Accept = "application/json";
-                httpRequest.Headers.Add("Authorization", "Bearer " + token);
-                if (!string.IsNullOrWhiteSpace(jsonParametros))
+                using (var sw = new StreamWriter(httpRequest.GetRequestStream()))
                 {
-                    using (var sw = new StreamWriter(httpRequest.GetRequestStream()))
-                    {
-                        sw.Write(jsonParametros);
-                        sw.Flush();
-                        sw.Close();
-                    }
-                }
-                string strReturn;
-                using (var httpResponse = (HttpWebResponse)httpRequest.GetResponse())
-                {
-                    // GetResponse usually throws for 401 before this check runs, so a 401 often
-                    // arrives as a WebException.
-                    if (httpResponse.StatusCode == HttpStatusCode.Unauthorized)
-                        throw new UnauthorizedAccessException("Token inválido o expirado");
-                    using (var responseStream = httpResponse.GetResponseStream())
-                    {
-                        if (responseStream == null) return "";
-                        using (var streamReader = new StreamReader(responseStream))
-                        {
-                            strReturn = streamReader.ReadToEnd();
-                            return strReturn;
-                        }
-                    }
+                    sw.Write(jsonParametros);
+                    sw.Flush();
+                    sw.Close();
                 }
             }
-            catch (Exception e)
+            using (var httpResponse = (HttpWebResponse)httpRequest.GetResponse())
             {
-                throw;
+                // GetResponse usually throws for 401 before this check runs, so a 401 often
+                // arrives as a WebException.
+                if (httpResponse.StatusCode == HttpStatusCode.Unauthorized)
+                    throw new UnauthorizedAccessException("Token inválido o expirado");
+                using (var responseStream = httpResponse.GetResponseStream())
+                {
+                    if (responseStream == null) return "";
+                    using (var streamReader = new StreamReader(responseStream))
+                    {
+                        return streamReader.ReadToEnd();
+                    }
+                }
             }
         }
     }
