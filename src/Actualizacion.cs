@@ -93,12 +93,12 @@ namespace cromo
                     // Progress<int> is created on the UI thread, so Report updates the bar on that
                     // thread. Values are clamped to 0..100 because a ProgressBar throws if the
                     // value is out of range.
-                    var progreso = new Progress<int>(p => barra.Value = Math.Max(0, Math.Min(100, p)));
+                    IProgress<int> progreso = new Progress<int>(p => barra.Value = Math.Max(0, Math.Min(100, p)));
 
                     // The download runs on a worker thread so the progress window keeps repainting
                     // while it downloads.
                     await System.Threading.Tasks.Task.Run(() =>
-                        manager.DownloadUpdates(version, p => ((IProgress<int>)progreso).Report(p)));
+                        manager.DownloadUpdates(version, p => progreso.Report(p)));
 
                     etiqueta.Text = "Instalando la version " + nueva + "...";
                     instalada = true;
