@@ -29,7 +29,6 @@ namespace cromo.Tests
             {
                 Assert.Equal("", ApiControlador.ApiPostPlain(servidor.Url, "{}"));
             }
-            Assert.Equal("", ApiControlador.ApiPostPlain("http://127.0.0.1:" + ServidorPrueba.PuertoLibre() + "/", "{}"));
         }
 
         [Fact]

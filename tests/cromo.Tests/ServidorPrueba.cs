@@ -29,7 +29,7 @@ namespace cromo.Tests
             Task.Run(() => Atender());
         }
 
-        public static int PuertoLibre()
+        private static int PuertoLibre()
         {
             var tcp = new TcpListener(IPAddress.Loopback, 0);
             tcp.Start();
